@@ -358,6 +358,11 @@ namespace lianliankan
 
             int ti = (m - 2) * (n - 2) % image_number;
             int t = (m - 2) * (n - 2) / image_number;
+            // make t even.
+            if (t % 2 == 1) {
+                t--;
+                ti += image_number;
+            }
 
             if (ti % 2 != 0) // never enter
                 return;
