@@ -29,37 +29,30 @@ namespace lianliankan
         }
 
         [Fact]
-        public void EqualTilesJoinInAStraightLine()
+        public void EqualTilesJoinWithUpToTwoTurnsAndThePathListsEachTurningCell()
         {
-            GeneralIntegerGrid grid = Board(
+            GeneralIntegerGrid straight = Board(
                 ".....",
                 ".1.1.",
                 ".....");
-            List<IntPoint> path = GridUtil.IsConnected(grid, new IntPoint(1, 1), new IntPoint(1, 3));
-            Assert.Equal(new[] { new[] { 1, 1 }, new[] { 1, 3 } }, Cells(path));
-        }
+            Assert.Equal(new[] { new[] { 1, 1 }, new[] { 1, 3 } },
+                Cells(GridUtil.IsConnected(straight, new IntPoint(1, 1), new IntPoint(1, 3))));
 
-        [Fact]
-        public void EqualTilesJoinWithOneTurnAndThePathListsTheTurningCell()
-        {
-            GeneralIntegerGrid grid = Board(
+            GeneralIntegerGrid oneTurn = Board(
                 ".....",
                 ".1...",
                 ".2.1.",
                 ".....");
-            List<IntPoint> path = GridUtil.IsConnected(grid, new IntPoint(1, 1), new IntPoint(2, 3));
-            Assert.Equal(new[] { new[] { 1, 1 }, new[] { 1, 3 }, new[] { 2, 3 } }, Cells(path));
-        }
+            Assert.Equal(new[] { new[] { 1, 1 }, new[] { 1, 3 }, new[] { 2, 3 } },
+                Cells(GridUtil.IsConnected(oneTurn, new IntPoint(1, 1), new IntPoint(2, 3))));
 
-        [Fact]
-        public void EqualTilesJoinWithTwoTurnsRoundTheEmptyBorder()
-        {
-            GeneralIntegerGrid grid = Board(
+            // The 2 between them sends the path round the empty border row.
+            GeneralIntegerGrid twoTurns = Board(
                 ".....",
                 ".121.",
                 ".....");
-            List<IntPoint> path = GridUtil.IsConnected(grid, new IntPoint(1, 1), new IntPoint(1, 3));
-            Assert.Equal(new[] { new[] { 1, 1 }, new[] { 0, 1 }, new[] { 0, 3 }, new[] { 1, 3 } }, Cells(path));
+            Assert.Equal(new[] { new[] { 1, 1 }, new[] { 0, 1 }, new[] { 0, 3 }, new[] { 1, 3 } },
+                Cells(GridUtil.IsConnected(twoTurns, new IntPoint(1, 1), new IntPoint(1, 3))));
         }
 
         [Fact]
