@@ -407,7 +407,7 @@ namespace lianliankan
             int c = 0;
             for (int i = 0; i < m; i++) {
                 for (int j = 0; j < n; j++) {
-                    if (logic_map[i, j] == 1) {
+                    if (logic_map[i, j] >= 0) {
                         c++;
                     }
                 }
