@@ -138,9 +138,10 @@ namespace lianliankan
 
         public void newGameFromFile(string filePath) {
             game_map_path = filePath;
+            StreamReader sr = null;
             try
             {
-                StreamReader sr = new StreamReader(filePath);
+                sr = new StreamReader(filePath);
                 // get map size
                 string line = sr.ReadLine();
                 char[] delimiters = new char[] { ' ', '\t' };
@@ -182,8 +183,13 @@ namespace lianliankan
                 }
                 sr.Close();
             }
-            catch
+            catch (Exception e)
             {
+                // Leave the current board out of play: m and n may already hold the new sizes.
+                if (sr != null) sr.Close();
+                b_inGame = false;
+                MessageBox.Show(e.Message);
+                return;
             }
 
             shuffleTextCount.Text = "" + shuffle_count;
