@@ -91,6 +91,7 @@ namespace lianliankan
                 if (leftTime < 0)
                 {
                     GameOver(false);
+                    return;
                 }
 
                 Random r = new Random();
