@@ -27,23 +27,23 @@ namespace lianliankan
     /// </summary>
     public class GridUtil
     {
-        // modify distance and predessor
+        // modify distance and predecessor
         private static bool TryEnqueue(GridInterface grid,
-            GeneralIntegerGrid distance, GeneralIntegerGrid predessor,
+            GeneralIntegerGrid distance, GeneralIntegerGrid predecessor,
             IntPoint p, IntPoint q, Queue<IntPoint> queue, int n, int m)
         {
             if (q.x >= n || q.x < 0 || q.y >= m || q.y < 0)
             {
                 return false;
             }
-            // set distance and predessor
+            // set distance and predecessor
             if (distance.GetValue(q) < 0 ||
                     distance.GetValue(p) + 1 < distance.GetValue(q))
             {
                 distance.SetValue(q, distance.GetValue(p) + 1);
                 // The predecessor is the cell the ray started from, stored as x * m + y. With m =
                 // 8, cell (2, 3) is stored as 19 and read back as 19 / 8 = 2 and 19 % 8 = 3.
-                predessor.SetValue(q, p.x * m + p.y);
+                predecessor.SetValue(q, p.x * m + p.y);
                 if (grid.GetValue(q) < 0)
                 {
                     queue.Enqueue(q);
@@ -56,7 +56,7 @@ namespace lianliankan
         }
 
         private static void SearchGrid(GridInterface grid, IntPoint st,
-            GeneralIntegerGrid distance, GeneralIntegerGrid predessor)
+            GeneralIntegerGrid distance, GeneralIntegerGrid predecessor)
         {
             int n = grid.GetHeight();
             int m = grid.GetWidth();
@@ -65,7 +65,7 @@ namespace lianliankan
             queue.Enqueue(st);
             distance.SetValue(st, 0);
             // The start is its own predecessor, which is what ends the walk in GetPath.
-            predessor.SetValue(st, st.x * m + st.y);
+            predecessor.SetValue(st, st.x * m + st.y);
 
             while (queue.Count() > 0)
             {
@@ -75,13 +75,13 @@ namespace lianliankan
                 {
                     continue;
                 }
-                for (int i = 1; TryEnqueue(grid, distance, predessor, p,
+                for (int i = 1; TryEnqueue(grid, distance, predecessor, p,
                     new IntPoint(p.x - i, p.y), queue, n, m); i++) ;
-                for (int i = 1; TryEnqueue(grid, distance, predessor, p,
+                for (int i = 1; TryEnqueue(grid, distance, predecessor, p,
                     new IntPoint(p.x + i, p.y), queue, n, m); i++) ;
-                for (int i = 1; TryEnqueue(grid, distance, predessor, p,
+                for (int i = 1; TryEnqueue(grid, distance, predecessor, p,
                     new IntPoint(p.x, p.y - i), queue, n, m); i++) ;
-                for (int i = 1; TryEnqueue(grid, distance, predessor, p,
+                for (int i = 1; TryEnqueue(grid, distance, predecessor, p,
                     new IntPoint(p.x, p.y + i), queue, n, m); i++) ;
             }
         }
@@ -90,17 +90,17 @@ namespace lianliankan
         /// Returns the start, each turning cell and the end, in that order. Cells along a straight
         /// segment between them are not listed.
         /// </summary>
-        private static List<IntPoint> GetPath(GeneralIntegerGrid predessor,
+        private static List<IntPoint> GetPath(GeneralIntegerGrid predecessor,
             IntPoint p, IntPoint q)
         {
-            int n = predessor.GetHeight();
-            int m = predessor.GetWidth();
+            int n = predecessor.GetHeight();
+            int m = predecessor.GetWidth();
 
             List<IntPoint> list = new List<IntPoint>();
             while (true)
             {
                 list.Add(q);
-                int pre = predessor.GetValue(q);
+                int pre = predecessor.GetValue(q);
                 int x = pre / m;
                 int y = pre % m;
                 if (x == q.x && y == q.y)
@@ -120,13 +120,13 @@ namespace lianliankan
             }
             GeneralIntegerGrid distance = new GeneralIntegerGrid(
                 grid.GetHeight(), grid.GetWidth());
-            GeneralIntegerGrid predessor = new GeneralIntegerGrid(
+            GeneralIntegerGrid predecessor = new GeneralIntegerGrid(
                 grid.GetHeight(), grid.GetWidth());
             // search grid
-            SearchGrid(grid, st, distance, predessor);
+            SearchGrid(grid, st, distance, predecessor);
             if (distance.GetValue(ed) >= 0 && distance.GetValue(ed) <= 3)
             {
-                return GetPath(predessor, st, ed);
+                return GetPath(predecessor, st, ed);
             }
             return null;
         }
@@ -150,10 +150,10 @@ namespace lianliankan
                     }
                     GeneralIntegerGrid distance = new GeneralIntegerGrid(
                         grid.GetHeight(), grid.GetWidth());
-                    GeneralIntegerGrid predessor = new GeneralIntegerGrid(
+                    GeneralIntegerGrid predecessor = new GeneralIntegerGrid(
                         grid.GetHeight(), grid.GetWidth());
                     // search grid
-                    SearchGrid(grid, st, distance, predessor);
+                    SearchGrid(grid, st, distance, predecessor);
                     for (int k = 0; k < n; k++)
                     {
                         for (int l = 0; l < m; l++)
@@ -168,7 +168,7 @@ namespace lianliankan
                             // with itself.
                             if (dis > 0 && dis <= 3)
                             {
-                                return GetPath(predessor, st, ed);
+                                return GetPath(predecessor, st, ed);
                             }
                         }
                     }

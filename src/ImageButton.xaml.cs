@@ -19,7 +19,7 @@ namespace lianliankan
             b_solid = true;
             b_frozen = false;
             b_selected = false;
-            b_mouthin = false;
+            b_mousein = false;
             sparkleStory = new Storyboard();
             DoubleAnimation animation1 = new DoubleAnimation(1, 0, new Duration(TimeSpan.FromMilliseconds(500)));
             // Sparkle targets the image, not myGrid, so its opacity never clashes with the vanish
@@ -116,7 +116,7 @@ namespace lianliankan
         //solid as object
         public bool b_selected;
         //if it is selected
-        public bool b_mouthin;
+        public bool b_mousein;
         //mouse is in
         public bool b_frozen;
         //if it's frozen
@@ -138,7 +138,7 @@ namespace lianliankan
         {
             // Hover state is recorded before the solid check, so Deselect still knows whether the
             // mouse is over the tile.
-            b_mouthin = true;
+            b_mousein = true;
             if (!b_solid) return;
             if (!b_frozen) sparkleStory.Begin();
             // Raise the hovered tile so the sparkle and the 1.2 scale pulse draw over neighbouring
@@ -148,7 +148,7 @@ namespace lianliankan
 
         private void myGrid_MouseLeave(object sender, MouseEventArgs e)
         {
-            b_mouthin = false;
+            b_mousein = false;
             if (!b_solid) return;
             // A selected tile keeps sparkling after the mouse leaves. It stops only through
             // Deselect or Disappear.
@@ -181,7 +181,7 @@ namespace lianliankan
                 b_selected = false;
                 // Leave the sparkle running while the mouse is over the tile, because hovering
                 // alone also starts it.
-                if (! b_mouthin && ! b_frozen)
+                if (! b_mousein && ! b_frozen)
                 {
                     sparkleStory.Stop();
                 }

@@ -503,33 +503,33 @@ namespace lianliankan
 
             PathGeometry pathGeometry = new PathGeometry();
             pathGeometry.Figures.Add(pathFigure);
-            System.Windows.Shapes.Path path2 = new System.Windows.Shapes.Path();
-            path2.Data = pathGeometry;
-            path2.Stroke = Brushes.Black;
-            path2.StrokeThickness = 5;
-            path2.RenderTransform = new RotateTransform();
+            System.Windows.Shapes.Path linePath = new System.Windows.Shapes.Path();
+            linePath.Data = pathGeometry;
+            linePath.Stroke = Brushes.Black;
+            linePath.StrokeThickness = 5;
+            linePath.RenderTransform = new RotateTransform();
             TransformGroup tg = new TransformGroup();
             TranslateTransform translateTransform = new TranslateTransform();
             translateTransform.X = 0;
             translateTransform.Y = 0;
             tg.Children.Add(translateTransform);
-            path2.RenderTransform = tg;
+            linePath.RenderTransform = tg;
 
 
 
             // Placed in the same KernelGrid cell as imagesGrid so the pixel coordinates above line
             // up with the tiles.
-            Grid.SetRow(path2, 1);
-            Grid.SetColumn(path2, 0);
-            Panel.SetZIndex(path2, 100);
-            KernelGrid.Children.Add(path2);
+            Grid.SetRow(linePath, 1);
+            Grid.SetColumn(linePath, 0);
+            Panel.SetZIndex(linePath, 100);
+            KernelGrid.Children.Add(linePath);
 
             Storyboard story = new Storyboard();
             DoubleAnimation animLeft = new DoubleAnimation();
             animLeft.By = 1e6;
             animLeft.Duration = new Duration(TimeSpan.FromMilliseconds(10));
             animLeft.BeginTime = TimeSpan.FromMilliseconds(1000);
-            Storyboard.SetTarget(animLeft, path2);
+            Storyboard.SetTarget(animLeft, linePath);
             // This relies on the TranslateTransform being the first child of the group. When the
             // 1000 ms fade ends, it jumps the line far off-screen.
             Storyboard.SetTargetProperty(animLeft, new PropertyPath("RenderTransform.Children[0].X"));
@@ -539,14 +539,14 @@ namespace lianliankan
             animDisappear.From = 1;
             animDisappear.To = 0;
             animDisappear.Duration = new Duration(TimeSpan.FromMilliseconds(1000));
-            Storyboard.SetTarget(animDisappear, path2);
+            Storyboard.SetTarget(animDisappear, linePath);
             Storyboard.SetTargetProperty(animDisappear, new PropertyPath("Opacity"));
             story.Children.Add(animDisappear);
 
             story.Begin();
         }
 
-        private void Deselecte_Button()
+        private void Deselect_Button()
         {
             if (b_firstSelected == false)
             {
@@ -628,7 +628,7 @@ namespace lianliankan
             if (!b_inGame) {
                 return;
             }
-            Deselecte_Button();
+            Deselect_Button();
         }
 
         private void playButton_Click(object sender, RoutedEventArgs e)
@@ -708,7 +708,7 @@ namespace lianliankan
             IntPoint p1 = list[0];
             IntPoint p2 = list[list.Count - 1];
 
-            Deselecte_Button();
+            Deselect_Button();
             buttonGroup[p1.x, p1.y].sparkleStory.Begin();
             buttonGroup[p2.x, p2.y].sparkleStory.Begin();
         }
