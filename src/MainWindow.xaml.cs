@@ -199,7 +199,7 @@ namespace lianliankan
             b_inGame = true;
             leftTime = totalTime;
             // the time to do random event
-            random_shuffle_probability = (1d * timeInterval) / (totalTime / (random_event_number));
+            random_shuffle_probability = timeInterval / (totalTime / random_event_number);
             // 10000 keeps both overlay panels off-screen. GameOver moves one of them to 0 to show
             // it.
             finishTrans.X = 10000;
@@ -264,7 +264,7 @@ namespace lianliankan
             leftTime = totalTime;
             
             // the time to do random event
-            random_shuffle_probability = (1.0 * timeInterval) / (totalTime / (random_event_number));
+            random_shuffle_probability = timeInterval / (totalTime / random_event_number);
             Console.WriteLine(random_shuffle_probability);
 
             finishTrans.X = 10000;
@@ -489,7 +489,7 @@ namespace lianliankan
                 // Grid points hold (row, column) in x and y, so the pixel X comes from y. Each
                 // point maps to its cell centre: a width of 600 over n=12 gives deltaX 50, and
                 // column 3 lands at 175.
-                points.Add(new Point((double)point.y * deltaX + deltaX / 2, (double)point.x * deltaY + deltaY / 2));
+                points.Add(new Point(point.y * deltaX + deltaX / 2, point.x * deltaY + deltaY / 2));
             }
 
             PathFigure pathFigure = new PathFigure();
