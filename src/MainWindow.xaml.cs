@@ -387,7 +387,6 @@ namespace lianliankan
                 }
             }
             Random ran = new Random();
-            Random newRan = new Random((int)DateTime.Now.Ticks % 1000003);
             for (int i = 0; i < m; i++)
             {
                 for (int j = 0; j < n; j++)
@@ -453,7 +452,6 @@ namespace lianliankan
                 }
             }
             Random ran = new Random();
-            Random newRan = new Random((int)DateTime.Now.Ticks % 1000003);
             for (int i = 0; i < m; i++)
             {
                 for (int j = 0; j < n; j++)
